@@ -1,12 +1,13 @@
 using System;
 using System.Data;
 using System.Data.Odbc;
+using System.Configuration;
 
 namespace TntLib
 {
     public class DataProMs
     {
-        public const string db_frims = "Driver={SQL Server};Server=frims-data.example;Database=Brims;UID=sa;PWD=<password>;";
+        public static readonly string db_frims = ConfigurationManager.AppSettings["db_frims"] ?? "Driver={SQL Server};Server=frims-data.example;Database=Brims;UID=sa;PWD=<password>;";
 
         public string GetUserInfo(string cellno, out BasicUserInfo bUserInfo)
         {

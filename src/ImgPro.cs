@@ -6,13 +6,14 @@ using System.Data.Odbc;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Configuration;
 
 namespace TntLib
 {
     class ImgPro
     {
-        private const string DB_CON_STR_BIL = "Driver={SQL Server};Server=billing.example\\billing;Database=fiodata;UID=sa;PWD=<password>;";
-        private const string DB_CON_STR_IMG = "Driver={SQL Server};Server=imagingsrv.example;Database=fiodata;UID=sa;PWD=<password>;";
+        private static readonly string DB_CON_STR_BIL = ConfigurationManager.AppSettings["DB_CON_STR_BIL"] ?? "Driver={SQL Server};Server=billing.example\\billing;Database=fiodata;UID=sa;PWD=<password>;";
+        private static readonly string DB_CON_STR_IMG = ConfigurationManager.AppSettings["DB_CON_STR_IMG"] ?? "Driver={SQL Server};Server=imagingsrv.example;Database=fiodata;UID=sa;PWD=<password>;";
         private String imgSavePath = "C:\\projects\\clarkelink_08\\imaging\\";
         private const String SRV_PATH0 = "C:\\projects\\";
         private const String SRV_PATH1 = "C:\\projects\\mdt\\";

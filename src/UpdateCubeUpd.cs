@@ -2,14 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Odbc;
+using System.Configuration;
 
 namespace TntLib
 {
 
     public class UpdateCubeUpd
     {
-        private const string connstra = "Driver={iSeries Access ODBC DRIVER};System=203.0.113.10;DSN=AS400;UID=<user>;PWD=<password>;Protocol=TCPIP";
-        private const string connstrm = "Driver={SQL Server};Server=webserver.example\\SQLEXPRESS;UID=sa;PWD=<password>;DATABASE=MinovioMobile";
+        private static readonly string connstra = ConfigurationManager.AppSettings["connstra"] ?? "Driver={iSeries Access ODBC DRIVER};System=203.0.113.10;DSN=AS400;UID=<user>;PWD=<password>;Protocol=TCPIP";
+        private static readonly string connstrm = ConfigurationManager.AppSettings["connstrm"] ?? "Driver={SQL Server};Server=webserver.example\\SQLEXPRESS;UID=sa;PWD=<password>;DATABASE=MinovioMobile";
 
         public List<String> Update()
         {

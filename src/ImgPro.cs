@@ -33,15 +33,17 @@ namespace TntLib
                 {
                     string Dir = Directory.GetDirectoryRoot(file);
                     int error;
-                    if (SharedDir.ConnectShared(Dir, @"corp.example\svcuser", "<password>", out error))
+                    if (SharedDir.ConnectShared(Dir, @"corp.example\svcuser", ConfigurationManager.AppSettings["SharePassword"], out error))
                     {
                         using (Stream input = System.IO.File.OpenRead(file))
                         {
-                            Image image = Image.FromStream(input);
-                            MemoryStream memoryStream = new MemoryStream();
-                            image.Save(memoryStream, ImageFormat.Png);
-                            memoryStream.Position = 0;
-                            return memoryStream;
+                            using (Image image = Image.FromStream(input))
+                            {
+                                MemoryStream memoryStream = new MemoryStream();
+                                image.Save(memoryStream, ImageFormat.Png);
+                                memoryStream.Position = 0;
+                                return memoryStream;
+                            }
                         }
                     }
                 }//end if
@@ -138,6 +140,8 @@ namespace TntLib
                 catch (Exception ex)
                 {
                     error = ex.Message;
+                    eps.Dispose();
+                    if (imgTarget != null) imgTarget.Dispose();
                     return error;
                 }
                 Guid objGuid = frames.FrameDimensionsList[0];
@@ -211,7 +215,7 @@ namespace TntLib
                 if (System.IO.Directory.Exists(mPath)) return result2;
                 System.IO.Directory.CreateDirectory(mPath);
                 var dSecurity = System.IO.Directory.GetAccessControl(mPath);
-                dSecurity.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(@"Everyone",
+                dSecurity.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User,
                     System.Security.AccessControl.FileSystemRights.FullControl,
                     System.Security.AccessControl.AccessControlType.Allow));
                 System.IO.Directory.SetAccessControl(mPath, dSecurity);

@@ -155,8 +155,9 @@ namespace TntLib
                     cmd.Parameters.AddWithValue("@id", id ?? "");
                     cmd.ExecuteNonQuery();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    error = ex.Message;
                 }
                 finally
                 {

@@ -73,6 +73,23 @@ namespace TntLib.Tests
         }
 
         [Fact]
+        public void Update_MarkingFailsAfterUpload_ReturnsTheErrorAndStaysPending()
+        {
+            Db.Exec("connstrm", "INSERT INTO dbo.SaveCubeData (Phone, Querys) VALUES ('5550505006', 'INSERT INTO CUBEPF (CBPRON) VALUES (''CB6'')')");
+            Db.Exec("connstrm", "REVOKE UPDATE ON dbo.SaveCubeData FROM tntlib");
+            try
+            {
+                Assert.Single(new UpdateCubeUpd().Update());
+            }
+            finally
+            {
+                Db.Exec("connstrm", "GRANT UPDATE ON dbo.SaveCubeData TO tntlib");
+            }
+            Assert.Single(Cubepf("CB6").Rows);
+            Assert.Equal(DBNull.Value, Saved("5550505006").Rows[0]["Updated"]);
+        }
+
+        [Fact]
         public void Delete_RemovesDoneRowsOnly()
         {
             Db.Exec("connstrm", "INSERT INTO dbo.SaveCubeData (Phone, Updated) VALUES ('5550505004', '1'), ('5550505005', NULL)");

@@ -73,16 +73,16 @@ namespace TntLib
             return error;
         }
 
-        public String GetPortalData(String porno, out List<DataTable> list)
+        public String GetPortalData(String proNo, out List<DataTable> list)
         {
             String error = null;
             list = new List<DataTable>();
             TntPro p = new TntPro();
-            error = p.GetPortalData(porno, out list);
+            error = p.GetPortalData(proNo, out list);
             if (error == null)
             {
                 DataTable appointment;
-                error = p.GetAppointmentInfo(porno, out appointment);
+                error = p.GetAppointmentInfo(proNo, out appointment);
                 if (error == null && appointment != null)
                 {
                     list.Add(appointment);

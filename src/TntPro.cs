@@ -15,18 +15,18 @@ namespace TntLib
             return GetData("SELECT CellNo, ExpireDate FROM MinovioMobile.dbo.TntUser WHERE CellNo=?", cellno, out dt);
         }
 
-        public String GetPortalData(String porno, out List<DataTable> list)
+        public String GetPortalData(String proNo, out List<DataTable> list)
         {
             DataTable dt;
             list = new List<DataTable>();
-            String error = GetData("SELECT ProNo, Shipper, Consignee, Status FROM MinovioMobile.dbo.PortalData WHERE ProNo=?", porno, out dt);
+            String error = GetData("SELECT ProNo, Shipper, Consignee, Status FROM MinovioMobile.dbo.PortalData WHERE ProNo=?", proNo, out dt);
             if (error == null) list.Add(dt);
             return error;
         }
 
-        public String GetAppointmentInfo(String porno, out DataTable dt)
+        public String GetAppointmentInfo(String proNo, out DataTable dt)
         {
-            return GetData("SELECT ProNo, ApptDate, ApptTime FROM MinovioMobile.dbo.Appointment WHERE ProNo=?", porno, out dt);
+            return GetData("SELECT ProNo, ApptDate, ApptTime FROM MinovioMobile.dbo.Appointment WHERE ProNo=?", proNo, out dt);
         }
 
         private String GetData(String sql, String value, out DataTable dt)

@@ -201,18 +201,17 @@ namespace TntLib
             return error;
         }
 
-        public String PrepareFilePreviousName(String ProNo, String ImgType)
+        public String PrepareFilePrefix(String ProNo, String ImgType)
         {
-            String qianzhui = imgSavePath + ProNo + "-" + ImgType + "-";
-            return qianzhui;
+            return imgSavePath + ProNo + "-" + ImgType + "-";
         }
 
         public String CreateDir(String mPath)
         {
-            String result2 = null;
+            String error = null;
             try
             {
-                if (System.IO.Directory.Exists(mPath)) return result2;
+                if (System.IO.Directory.Exists(mPath)) return error;
                 System.IO.Directory.CreateDirectory(mPath);
                 var dSecurity = System.IO.Directory.GetAccessControl(mPath);
                 dSecurity.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User,
@@ -222,24 +221,24 @@ namespace TntLib
             }
             catch (Exception ex)
             {
-                result2 = "Create Path - Error: " + ex.Message;
+                error = "Create Path - Error: " + ex.Message;
             }
-            return result2;
+            return error;
         }
 
         public String FileCopy(String srcFile, String desFile)
         {
-            String result2 = null;
+            String error = null;
             try
             {
-                if (System.IO.File.Exists(desFile)) return result2;
+                if (System.IO.File.Exists(desFile)) return error;
                 System.IO.File.Copy(srcFile, desFile);
             }
             catch (Exception ex)
             {
-                result2 = "File Copy - Error: " + ex.Message;
+                error = "File Copy - Error: " + ex.Message;
             }
-            return result2;
+            return error;
         }
     }
 }

@@ -14,11 +14,11 @@ namespace TntLib
 
         public List<String> Update()
         {
-            List<String> error = new List<String>();
+            List<String> errors = new List<String>();
             DataTable dt = null;
-            string error1 = null;
-            error1 = GetSqlDbData(out dt);
-            if (error1 == null)//Get data from SQL db successfully.
+            string readError = null;
+            readError = GetSqlDbData(out dt);
+            if (readError == null)//Get data from SQL db successfully.
             {
                 if (dt != null && dt.Rows != null)
                 {
@@ -27,26 +27,26 @@ namespace TntLib
                         String id = dr["ID"].ToString();
                         String sql = dr["Querys"].ToString();
                         //1.开始更新AS400数据
-                        string error2 = UpdateAS400Db(sql);
-                        if (error2 == null)
+                        string as400Error = UpdateAS400Db(sql);
+                        if (as400Error == null)
                         {
                             //2.更新AS400成功，开始更新SQL Server数据
-                            string error3 = UpdateSqlDb(id);
-                            if (error3 != null)
-                                error.Add(error3);
+                            string markError = UpdateSqlDb(id);
+                            if (markError != null)
+                                errors.Add(markError);
                         }
                         else
                         {
-                            error.Add(error2);
+                            errors.Add(as400Error);
                         }
                     }
                 }
             }
             else
             {
-                error.Add(error1);
+                errors.Add(readError);
             }
-            return error;
+            return errors;
         }
 
         public string GetSqlDbData(out DataTable dt)
@@ -148,8 +148,7 @@ namespace TntLib
                 OdbcCommand cmd = null;
                 try
                 {
-                    DateTime dt = DateTime.Now;
-                    String day = dt.ToString("yyyyMMdd");
+                    String day = DateTime.Now.ToString("yyyyMMdd");
                     String sql = "UPDATE MinovioMobile.dbo.SaveCubeData SET Updated='1', UpdateDay='" + day + "' WHERE ID=?";
                     cmd = new OdbcCommand(sql, conn);
                     cmd.Parameters.AddWithValue("@id", id ?? "");
